@@ -16,7 +16,7 @@ namespace GroundhogApp {
             string[] Suffix = { "B", "KB", "MB", "GB", "TB" };
             double readable = bytes;
             int i = 0;
-            for (; i < Suffix.Length && bytes >= 1024; i++, bytes /= 1024) { readable = (bytes / 1024.0); }
+            for (; i < Suffix.Length - 1 && bytes >= 1024; i++, bytes /= 1024) { readable = (bytes / 1024.0); }
             return String.Format("{0:0.00} {1}", readable, Suffix[i]);
         }
 

@@ -1,4 +1,4 @@
-using Groundhog;
+using GroundhogApp;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -24,14 +24,14 @@ namespace GroundhogApp.Dialogs
         public Color DataHighlightColor { get; set; }
 
         /// <summary>
-        /// Starts with the environment user and default axis colours; the data colour pickers are
-        /// left without a selection.
+        /// Starts with the environment user and default axis and data colours.
         /// </summary>
         public ConfigurationDialog()
         {
             InitializeComponent();
             ResetUserName();
             ResetAxisColor();
+            ResetDataColor();
         }
 
         public ConfigurationDialog(string userName, Color ZColor, Color XColor, Color YColor, Color DataOnMap, Color DataHighlight)

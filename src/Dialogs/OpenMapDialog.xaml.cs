@@ -148,8 +148,10 @@ namespace GroundhogApp.Dialogs
             }
 
             // Clearing the path forces a new pick for the new file type; FilePathBox_TextChanged
-            // ignores the empty text, so the old error message stays.
+            // ignores the empty text, so the old error message and border are cleared here.
             FilePathBox.Text = "";
+            FilePathBox.Style = (Style)FindResource("DefaultTextBox");
+            FilePathErrorMsg.Text = "";
         }
 
         private void OkBtn_Click(object sender, RoutedEventArgs e)

@@ -35,7 +35,6 @@ namespace GroundhogApp.Dialogs
         public ConnectorDialog(List<List<float>> InitialCoordinates, string CopyFolder)
         {
             InitializeComponent();
-            DataContext = this;
 
             Coordinates = new List<List<float>>();
             FilePath = "";
@@ -57,6 +56,7 @@ namespace GroundhogApp.Dialogs
             {
                 Coordinates.Add(new List<float>() { item[0], item[1], item[2] });
             }
+            DataContext = this;
         }
 
         private void OpenBtn_Click(object sender, RoutedEventArgs e)
