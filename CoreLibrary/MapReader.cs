@@ -104,13 +104,17 @@ namespace CoreLibrary
             return new Map(path, width, height, depth, voxels);
         }
 
+        /// <summary>
+        /// Decodes an image as 16-bit grey. A file that is no image, or one that ImageSharp does not
+        /// support (such as a TIFF compression it lacks), throws ImageReadException.
+        /// </summary>
         private static Image<L16> Load(string file)
         {
             try
             {
                 return Image.Load<L16>(file);
             }
-            catch (ImageFormatException ex)
+            catch (Exception ex) when (ex is ImageFormatException || ex is NotSupportedException)
             {
                 throw new ImageReadException($"{file} could not be read as an image: {ex.Message}", ex);
             }

@@ -106,18 +106,26 @@ namespace CoreLibrary.Tests
         }
 
         [Fact]
-        public void WrongFilesThrowTheExceptionsAppWarnsAbout()
+        public void AFileThatIsNoImageThrowsImageReadExceptionNamingIt()
         {
             string bad = Path.Combine(folder, "bad.tif");
             File.WriteAllBytes(bad, new byte[] { 1, 2, 3, 4, 5 });
             Assert.Contains("bad.tif", Assert.Throws<ImageReadException>(() => MapReader.ReadTiff3D(bad)).Message);
+        }
 
+        [Fact]
+        public void AnImageSequenceOfMixedSizesOrOfNoFileThrows()
+        {
             Ramp(3, 2, 0).SaveAsPng(Path.Combine(folder, "img_1.png"));
             Ramp(2, 2, 0).SaveAsPng(Path.Combine(folder, "img_2.png"));
             string first = Path.Combine(folder, "img_1.png");
             Assert.Contains("img_2.png", Assert.Throws<ImageReadException>(() => MapReader.ReadImageSequence(first, "img_#.png")).Message);
             Assert.Throws<FileNotFoundException>(() => MapReader.ReadImageSequence(first, "none_#.png"));
+        }
 
+        [Fact]
+        public void AShortRawFileThrowsBeforeAnyMapIsMade()
+        {
             string raw = Path.Combine(folder, "short.raw");
             File.WriteAllBytes(raw, new byte[15]);
             Assert.Throws<EndOfStreamException>(() => MapReader.ReadRaw(raw, 2, 2, 2, 2, true));
