@@ -204,8 +204,10 @@ namespace GroundhogApp {
                 ZoomBox.Style = (Style)this.FindResource("DefaultTextBox"); ZoomBox.ToolTip = null;
                 // The slider holds log10(scale/100), so it runs from 10% to 1000%. For example,
                 // 1000 gives 1. Moving the slider writes the text back, which reparses and sets
-                // Scale again.
+                // Scale again. Its handler is detached here, so the typed text is kept as it is.
+                ZoomSlider.ValueChanged -= ZoomSlider_ValueChanged;
                 ZoomSlider.Value = System.Math.Log(scale / 100.0) / System.Math.Log(10.0); Scale = scale;
+                ZoomSlider.ValueChanged += ZoomSlider_ValueChanged;
             } else {
                 ZoomBox.Style = (Style)this.FindResource("ErrorTextBox"); ZoomBox.ToolTip = "Integrals above 0";
             }

@@ -26,14 +26,14 @@ namespace GroundhogApp {
 
         /// <summary>
         /// The target folder is created if it is missing. An existing file with the same name is
-        /// not overwritten, and the existing path is still returned.
+        /// not overwritten, and the existing path is still returned. Any other failed copy throws.
         /// </summary>
         public static string CopyToFolder(string filePath, string folderName, string copyPath) {
             string pathString = Path.Combine(copyPath, folderName);
             Directory.CreateDirectory(pathString);
             FileInfo fileInfo = new FileInfo(filePath);
             string finalPath = pathString + "\\" + fileInfo.Name;
-            try { File.Copy(filePath, finalPath); } catch (IOException) { }
+            try { File.Copy(filePath, finalPath); } catch (IOException) when (File.Exists(finalPath)) { }
             return finalPath;
         }
 
