@@ -11,14 +11,11 @@ namespace GroundhogApp {
     class BoolToVisibilityValueConverter : IValueConverter {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
             if (value == null) { return null; }
-            bool b;
-            if (value is bool) {
-                b = (bool)value;
+            if (value is bool b) {
                 if (b) { return Visibility.Visible; }
                 return Visibility.Collapsed;
             }
-            var t = value.GetType();
-            throw new InvalidOperationException("Type not supported: [" + t.Name + "]");
+            throw new InvalidOperationException("Type not supported: [" + value.GetType().Name + "]");
         }
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) { throw new NotSupportedException(); }
     }

@@ -13,13 +13,10 @@ namespace GroundhogApp {
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
             if (value == null) { return null; }
-            Color c;
-            if (value is Color) {
-                c = (Color)value;
+            if (value is Color c) {
                 return new SolidColorBrush(c);
             }
-            var t = value.GetType();
-            throw new InvalidOperationException("Type not supported: [" + t.Name + "]");
+            throw new InvalidOperationException("Type not supported: [" + value.GetType().Name + "]");
         }
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) { throw new NotSupportedException(); }
     }

@@ -21,7 +21,7 @@ namespace GroundhogApp {
         /// and the canvas keeps its last size.
         /// </summary>
         public static readonly DependencyProperty SliceSourceProperty = DependencyProperty.Register("SliceSource", typeof(BitmapImage), typeof(MapControl), new UIPropertyMetadata(null, new PropertyChangedCallback(ImageChangedCallback)));
-        private static void ImageChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e) { var mapControl = (MapControl)d; mapControl.sliceImg.Source = (ImageSource)(e.NewValue as BitmapImage); mapControl.UpdateAxes(); mapControl.ResizeCanvas(); }
+        private static void ImageChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e) { var mapControl = (MapControl)d; mapControl.sliceImg.Source = e.NewValue as BitmapImage; mapControl.UpdateAxes(); mapControl.ResizeCanvas(); }
         public BitmapImage SliceSource { get { return (BitmapImage)GetValue(SliceSourceProperty); } set { SetValue(SliceSourceProperty, value); } }
 
         #region Show Axes

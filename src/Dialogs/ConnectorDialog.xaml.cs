@@ -116,7 +116,7 @@ namespace GroundhogApp.Dialogs
             {
                 // Setting Text raises TextChanged again. The second pass sees the same text, which
                 // ends the loop.
-                textBox.Text = 1.ToString();
+                textBox.Text = "1";
                 // Puts the caret after the forced "1" so typing continues from there.
                 textBox.Select(textBox.Text.Length, 0);
                 return;
