@@ -301,23 +301,23 @@ namespace GroundhogApp {
         /// centered on the point by subtracting half of its 5-unit size.
         /// </summary>
         private void DrawPoint(float x, float y, string id) {
-            var adatpoint = new Rectangle();
-            adatpoint.StrokeThickness = 2;
-            adatpoint.Stroke = AttachedDataColor;
-            adatpoint.Width = 5;
-            adatpoint.Height = 5;
-            adatpoint.Tag = "AttData";
-            adatpoint.Fill = Brushes.Black;
-            adatpoint.MouseEnter += DataPoint_MouseEnter;
-            adatpoint.MouseLeave += DataPoint_MouseLeave;
-            adatpoint.Uid = id;
-            adatpoint.MouseDown += DataPoint_MouseDown;
-            Canv.Children.Add(adatpoint);
+            var dataPoint = new Rectangle();
+            dataPoint.StrokeThickness = 2;
+            dataPoint.Stroke = AttachedDataColor;
+            dataPoint.Width = 5;
+            dataPoint.Height = 5;
+            dataPoint.Tag = "AttData";
+            dataPoint.Fill = Brushes.Black;
+            dataPoint.MouseEnter += DataPoint_MouseEnter;
+            dataPoint.MouseLeave += DataPoint_MouseLeave;
+            dataPoint.Uid = id;
+            dataPoint.MouseDown += DataPoint_MouseDown;
+            Canv.Children.Add(dataPoint);
             // ZIndex 1 keeps markers above the image and axes, which use the default 0, so they
             // still get mouse events.
-            Panel.SetZIndex(adatpoint, 1);
-            Canvas.SetTop(adatpoint, x - (adatpoint.Width / 2));
-            Canvas.SetLeft(adatpoint, y - (adatpoint.Height / 2));
+            Panel.SetZIndex(dataPoint, 1);
+            Canvas.SetTop(dataPoint, x - (dataPoint.Width / 2));
+            Canvas.SetLeft(dataPoint, y - (dataPoint.Height / 2));
         }
     }
 }

@@ -60,17 +60,17 @@ namespace GroundhogApp {
         /// Read a csv file into a data matrix (string[i, j]).
         /// </summary>
         /// <param name="filePath"> path to file that should be read </param>
-        /// <param name="deselector"> used to deselect the current separator, current deselects could be ',' </param>
+        /// <param name="separator"> the separator to use, for example ',' </param>
         /// <returns> returns the string[i, j] matrix </returns>
-        public static string[,] ReadCSVToMatrix(string filePath, char deselector = '\0') {
+        public static string[,] ReadCSVToMatrix(string filePath, char separator = '\0') {
             // Code-page encodings have to be registered on .NET 5 before ExcelDataReader can
             // decode legacy encodings.
             System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
-            char[] seperators;
-            // With no deselector given, separators are autodetected from this list. Otherwise only
+            char[] separators;
+            // With no separator given, separators are autodetected from this list. Otherwise only
             // the given character is used.
-            if (deselector == '\0') { seperators = new char[] { ',', ';', '\t', '|', '#', ' ' }; } else { seperators = new char[] { deselector }; }
-            var configuration = new ExcelReaderConfiguration { AutodetectSeparators = seperators };
+            if (separator == '\0') { separators = new char[] { ',', ';', '\t', '|', '#', ' ' }; } else { separators = new char[] { separator }; }
+            var configuration = new ExcelReaderConfiguration { AutodetectSeparators = separators };
             string[,] data;
             using (var stream = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
                 using (var reader = ExcelReaderFactory.CreateCsvReader(stream, configuration)) {
